@@ -6,12 +6,8 @@ using N = System.Numerics;
 
 namespace UnityEngine;
 
-public static class Time
-{
-    public static float time, deltaTime, timeScale = 1;
-}
+public static class Time { public static float time, deltaTime, timeScale = 1; }
 
-// The host sets where the mouse is and which keys are held.
 public static class Input
 {
     public static Vector3 mousePosition;
@@ -22,15 +18,9 @@ public static class Input
     public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldLastFrame.Contains(key);
 }
 
-public static class Screen
-{
-    public static int width = 800, height = 600;
-}
+public static class Screen { public static int width = 800, height = 600; }
 
-public static class Cursor
-{
-    public static bool visible = true;
-}
+public static class Cursor { public static bool visible = true; }
 
 public struct RaycastHit
 {
@@ -43,7 +33,7 @@ public static class Physics
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
         Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
-    // The nearest sphere of an active object on the mask's layers that the ray enters within maxDistance.
+    // The nearest sphere on the mask's layers that the ray enters within maxDistance.
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
     {
         (hitInfo, bool hit) = (default, false);
@@ -62,7 +52,7 @@ public static class Physics
     }
 }
 
-// The host's side: the scenes it can load (each as the code that builds it), the objects alive, and the frame.
+// The host's side: the scenes, each as the code that builds it, the objects alive, and the frame.
 public static class Engine
 {
     public static readonly List<Action> Scenes = new();
@@ -102,7 +92,7 @@ public static class Engine
         if (pendingScene >= 0) Load(pendingScene);
     }
 
-    internal static T[] Active<T>() where T : Object => Object.FindObjectsByType<T>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
+    public static T[] Active<T>() where T : Object => Object.FindObjectsByType<T>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
 
     internal static void AwakeAll()
     {

@@ -49,17 +49,11 @@ public struct Quaternion
     public static Quaternion Inverse(Quaternion q) => new(N.Quaternion.Inverse(q.n));
     public static Quaternion Euler(float x, float y, float z) => new(N.Quaternion.CreateFromYawPitchRoll(y * Deg, x * Deg, z * Deg));
     public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-    // The matrix's rows are right, up and forward: forward as given, up leaning to the given up.
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) => new(N.Quaternion.CreateFromRotationMatrix(N.Matrix4x4.CreateWorld(default, -forward.n, upwards.n)));
 
-    public Vector3 eulerAngles
-    {
-        get
-        {
-            Vector3 f = this * Vector3.forward, r = this * Vector3.right, u = this * Vector3.up;
-            return new Vector3(Wrap(MathF.Asin(Mathf.Clamp(-f.y, -1, 1))), Wrap(MathF.Atan2(f.x, f.z)), Wrap(MathF.Atan2(r.y, u.y)));
-        }
-    }
+    public Vector3 eulerAngles => Angles(this * Vector3.forward, this * Vector3.right, this * Vector3.up);
+
+    private static Vector3 Angles(Vector3 f, Vector3 r, Vector3 u) => new(Wrap(MathF.Asin(Mathf.Clamp(-f.y, -1, 1))), Wrap(MathF.Atan2(f.x, f.z)), Wrap(MathF.Atan2(r.y, u.y)));
 
     private static float Wrap(float radians) => (radians / Deg + 360) % 360;
 
@@ -77,10 +71,7 @@ public static class Mathf
     public static float Abs(float f) => MathF.Abs(f);
 }
 
-public static class Random
-{
-    public static float Range(float min, float max) => min + System.Random.Shared.NextSingle() * (max - min);
-}
+public static class Random { public static float Range(float min, float max) => min + System.Random.Shared.NextSingle() * (max - min); }
 
 public struct Ray
 {
@@ -91,12 +82,6 @@ public struct Ray
     public Vector3 GetPoint(float distance) => origin + direction * distance;
 }
 
-public struct Rect
-{
-    public float width;
-}
+public struct Rect { public float width; }
 
-public struct LayerMask
-{
-    public int value;
-}
+public struct LayerMask { public int value; }

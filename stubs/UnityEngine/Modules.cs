@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine, not Unity's code: its effect, UI and scene modules, as far as the game's scripts call them.
+// Stand-in for the Unity engine, not Unity's code: the effect, UI and scene members the game's scripts call.
 namespace UnityEngine.VFX
 {
-    // Draws nothing: there is no renderer.
     public class VisualEffect : Behaviour
     {
         public void Play()
@@ -25,7 +24,7 @@ namespace UnityEngine.SceneManagement
         public int buildIndex;
     }
 
-    // The host registers the scenes in Engine.Scenes; a load happens at the end of the frame.
+    // The scenes are in Engine.Scenes; a load happens at the end of the frame.
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.pendingScene = sceneBuildIndex;

@@ -11,12 +11,12 @@ public class Object
     internal const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     public string name;
 
-    // Clones the hierarchy and its serialized fields; references into the original point at the clone's own parts.
+    // Clones the hierarchy and its serialized fields, pointing references into it at the clone's own parts.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         var map = new Dictionary<Object, Object>();
         GameObject clone = Copy(original, null, map);
-        foreach ((Object from, Object to) in map.Where(p => p.Value is Component and not Transform))
+        foreach ((Object from, Object to) in map.Where(p => p.Value is Component))
         {
             for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
@@ -38,8 +38,6 @@ public class Object
         var clone = new GameObject(original.name) { layer = original.layer };
         clone.SetActive(original.activeSelf);
         clone.transform.SetParent(parent, false);
-        clone.transform.localPosition = original.transform.localPosition;
-        clone.transform.localRotation = original.transform.localRotation;
         map[original] = clone;
         map[original.transform] = clone.transform;
         foreach (Component c in original.components.Skip(1)) map[c] = clone.AddComponent(c.GetType());
@@ -47,11 +45,11 @@ public class Object
         return clone;
     }
 
-    // Takes effect at the end of the frame t seconds on.
+    // At the end of the frame, t seconds on.
     public static void Destroy(Object obj, float t = 0) => Engine.destroys.Add((obj, Time.time + t));
 
-    public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object =>
-        Engine.objects.Where(g => findObjectsInactive == FindObjectsInactive.Include || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+    public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object =>
+        Engine.objects.Where(g => inactive == FindObjectsInactive.Include || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 }
 
 public class GameObject : Object
@@ -67,7 +65,7 @@ public class GameObject : Object
     }
 
     public bool activeSelf { get; private set; } = true;
-    public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+    public bool activeInHierarchy => activeSelf && (transform.parent?.gameObject.activeInHierarchy ?? true);
     public Transform transform => (Transform)components[0];
 
     public void SetActive(bool value) => activeSelf = value;
@@ -76,10 +74,6 @@ public class GameObject : Object
 
     public Component AddComponent(Type componentType)
     {
-        foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-        {
-            if (!components.Any(r.type.IsInstanceOfType)) AddComponent(r.type);
-        }
         var c = (Component)Activator.CreateInstance(componentType);
         c.gameObject = this;
         components.Add(c);
@@ -109,7 +103,7 @@ public class MonoBehaviour : Behaviour
 {
     internal bool awoken;
 
-    // Calls the script's own Awake, Update or LateUpdate, private or declared in a base class.
+    // Calls Awake, Update or LateUpdate, private or declared in a base class.
     internal void Call(string method)
     {
         for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -174,24 +168,16 @@ public class RectTransform : Component
     public Rect rect => new() { width = sizeDelta.x };
 }
 
-public class Rigidbody : Component
-{
-    public Vector3 velocity, angularVelocity;
-}
+public class Rigidbody : Component { public Vector3 velocity, angularVelocity; }
 
-// The only shape that raycasts hit.
-public class SphereCollider : Component
-{
-    public float radius = 0.5f;
-}
+public class SphereCollider : Component { public float radius = 0.5f; }
 
 public class Camera : Behaviour
 {
-    public float fieldOfView = 60;
-
+    // Through a 60° vertical field of view.
     public Ray ScreenPointToRay(Vector3 pos)
     {
-        float tan = MathF.Tan(fieldOfView / 2 * Quaternion.Deg);
+        float tan = MathF.Tan(30 * Quaternion.Deg);
         var view = new Vector3((pos.x / Screen.width * 2 - 1) * tan * Screen.width / Screen.height, (pos.y / Screen.height * 2 - 1) * tan, 1);
         return new Ray(transform.position, transform.rotation * view);
     }
@@ -201,17 +187,11 @@ public class MeshRenderer : Component { }
 
 public class TrailRenderer : Component { }
 
-public class HeaderAttribute(string header) : Attribute
-{
-    public readonly string header = header;
-}
+public class HeaderAttribute(string header) : Attribute { public readonly string header = header; }
 
 public class SerializeField : Attribute { }
 
-public class RequireComponent(Type type) : Attribute
-{
-    public readonly Type type = type;
-}
+public class RequireComponent(Type type) : Attribute { public readonly Type type = type; }
 
 public enum FindObjectsInactive { Exclude, Include }
 
