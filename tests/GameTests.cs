@@ -84,6 +84,15 @@ public class GameTests
     }
 
     [Fact]
+    public void TurretFiresOnALaterNearerPlayerWhenTheFirstIsOutOfReach()
+    {
+        Player second = Object.Instantiate(Player.gameObject, new Vector3(0, 0, 20), Quaternion.identity).GetComponent<Player>();
+        Player.transform.position = new Vector3(0, 0, -200);
+        Play(150);
+        Assert.True(second.ShieldPoints < 30);
+    }
+
+    [Fact]
     public void PlayerWithNoHullReloadsTheScene()
     {
         Player first = Player;

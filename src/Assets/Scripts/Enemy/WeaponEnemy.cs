@@ -40,8 +40,8 @@ public class WeaponEnemy : MonoBehaviour
         for (int i = 1; i < players.Length; i++)
         {
             float currDistance = (players[i].transform.position - transform.position).magnitude;
-            minDistance = (target.transform.position - transform.position).magnitude;
             if (currDistance < minDistance) target = players[i];
+            minDistance = (target.transform.position - transform.position).magnitude;
         }
         if (minDistance > distance) return;
         Vector3 correction = (gun.localPosition - muzzle.transform.localPosition);
