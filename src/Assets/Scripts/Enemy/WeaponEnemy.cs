@@ -44,7 +44,7 @@ public class WeaponEnemy : MonoBehaviour
             minDistance = (target.transform.position - transform.position).magnitude;
         }
         if (minDistance > distance) return;
-        Vector3 correction = (gun.localPosition - muzzle.transform.localPosition);
+        Vector3 correction = (gun.localPosition - muzzle.localPosition);
         gun.rotation = Quaternion.RotateTowards(gun.rotation, Quaternion.LookRotation(correction + target.transform.position - gun.position, transform.up), angularSpeed * Time.deltaTime);
         gun.localRotation = Quaternion.Euler(gun.localRotation.eulerAngles.x, gun.localRotation.eulerAngles.y, 0);
         pivot.localRotation = Quaternion.Euler(0, gun.localRotation.eulerAngles.y, 0);

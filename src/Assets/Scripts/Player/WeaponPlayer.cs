@@ -33,7 +33,7 @@ public class WeaponPlayer : MonoBehaviour
     {
         if (player == null) return;
         if (Time.timeScale == 0) return;
-        Vector3 correction = (Vector3.zero - muzzle.transform.localPosition);
+        Vector3 correction = (Vector3.zero - muzzle.localPosition);
         gun.LookAt(player.LookPoint + correction, transform.up);
         pivot.localEulerAngles = new Vector3(0, gun.localEulerAngles.y, 0);
         if (Input.GetKey(KeyCode.Mouse0) && lastShotTime < Time.time - cooldown)
